@@ -1,0 +1,12 @@
+using UnityEngine;
+using Ink;
+using Ink.Runtime;
+
+namespace PELTAVAN
+{
+    public static class GameSave
+    {
+        public static int Plays;
+        public static string Endings;
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+public interface IChatable
+{
+    void OpenChatBox(string text, Action typingCompleteCallback);
+
+    void SetFocus(bool focusSet);
+
+    void CloseChatBox();
+}
