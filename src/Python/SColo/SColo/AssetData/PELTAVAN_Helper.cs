@@ -6,7 +6,7 @@ namespace PELTAVAN
 {
     public static class Helper
     {
-        public static InkTags GetTag (string tagString) {
+        public static InkTags GetTag (this string tagString) {
             if(Enum.TryParse(tagString, out InkTags tag)) {
                 return tag;
             }
