@@ -43,6 +43,10 @@ namespace LapersAdventure.Tests
             Assert.False(level._EvilPositions[0].SlotColorSprite.gameObject.activeSelf);
             Assert.Equal(c, level._GoodPositions[0].slotOccupant);
 
+            // Slotted again, the first in line stays where it is, in one slot.
+            level.SlotGoodCharacter(c);
+            Assert.Equal(new[] { c, null, null }, level._GoodPositions.Select(s => s.slotOccupant).ToArray());
+
             level.RemoveFromSlots(b);
             Assert.Equal(new[] { null, null, a }, Evil());
         }

@@ -198,9 +198,11 @@ namespace PELTAVAN
         void SlotCharacter(List<PositionSlot> slots, GameObject character, int slotOverride)
         {
             // reorder
-            for (int i = 1; i < slots.Count; i++)
+            for (int i = 0; i < slots.Count; i++)
             {
                 if (slots[i].slotOccupant == character){
+                    if (i == 0)
+                        return;
                     GameObject swappedOrder = slots[i - 1].slotOccupant;
                     slots[i - 1].slotOccupant = slots[i].slotOccupant;
                     slots[i - 1].SlotColorSprite?.gameObject.SetActive(true);
