@@ -184,6 +184,15 @@ namespace LapersAdventure.Tests
                 "Card Name: \"Jimmy\"", "Card Item 2 Name: \"Mystery\"", "Review Title: \"Game Review\"",
                 "Review Text: \"none ending.\"", "Review Text: \"Two stars.\"", "End Card Screen: hidden", "Unlock Text:");
 
+            // A character without an item shows none, though the one before had one.
+            LevelManager.Instance.Data.PrisonerInv = InkTags.None;
+            EndCardManager.Instance.PlayEndCards();
+            Assert.Contains("Card Name: \"The Villain\"", play.Do("wait 1", "click"));
+            string prisoner = play.Do("click");
+            Play.InOrder(prisoner, "Card Name: \"The Prisoner\"", "Card Item 2: hidden");
+            Assert.DoesNotContain("Card Item 2: shown", prisoner);
+            play.Clicks(14);
+
             // Without the Crown of Agency the hero's card shows no items.
             LevelManager.Instance.Data.HeroInv1 = InkTags.JokeBook;
             EndCardManager.Instance.PlayEndCards();

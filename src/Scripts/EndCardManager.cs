@@ -208,6 +208,7 @@ public class EndCardManager : MonoBehaviour
                             else
                             {
                                 _CharInventory1.gameObject.SetActive(false);
+                                _CharInventory2.gameObject.SetActive(false);
                                 _CharInventory3.gameObject.SetActive(false);
 
                                 PELTAVAN.InventoryItem inv = PELTAVAN.Helper.GetInventoryItem(tag);
