@@ -71,6 +71,13 @@ namespace LapersAdventure.Tests
             Assert.Equal(level.GetNPC(InkTags.SecondPlayer).gameObject, level._GoodPositions[0].slotOccupant);
             Assert.Equal(level.GetNPC(InkTags.CutHero).transform, level.GetNPC(InkTags.Jimmy).transform.parent);
             Assert.True(level.CurrentPlayer.ControlsActive);
+
+            // An action on a character missing from the level leaves the hero alone.
+            level.RemoveNPC(level.GetNPC(InkTags.Jimmy));
+            Play.Find<CinematicProcessor>().PlayStory(0);
+            play.Clicks(20);
+            Assert.Contains("Null character for tag: Jimmy", play.Errors);
+            Assert.Null(level.CurrentPlayer.transform.parent);
         }
 
         [Fact]

@@ -41,6 +41,10 @@ namespace PELTAVAN
             {
                 _Process = StartCoroutine(RefreshViewProcess());
             }
+            else
+            {
+                _CompleteCallback?.Invoke();
+            }
         }
 
         public bool LoadStory(TextAsset asset)
@@ -81,6 +85,8 @@ namespace PELTAVAN
         IEnumerator SkipShowDelay()
         {
             yield return new WaitForSeconds(1f);
+            if (_Process == null)
+                yield break;
             GameUI.Instance.ShowSkipButton(true);
             GameUI.Instance.SkipPressedCallback = SkipScene;
         }
@@ -227,6 +233,7 @@ namespace PELTAVAN
             }
 
             GameUI.Instance.ShowSkipButton(false);
+            _Process = null;
             _CompleteCallback?.Invoke();
         }
 
@@ -253,6 +260,7 @@ namespace PELTAVAN
                     else
                     {
                         Debug.LogError("Null character for tag: " + characterTag);
+                        return false;
                     }
                 }
 
