@@ -40,15 +40,23 @@ namespace Host
             switch (words[0])
             {
                 case "wait":
-                    Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    if (words.Length < 2 || !float.TryParse(words[1], CultureInfo.InvariantCulture, out float seconds))
+                        goto default;
+                    Engine.Run(seconds);
                     return;
                 case "click":
                     if (words.Length == 3)
-                        Engine.Pointer = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+                    {
+                        if (!float.TryParse(words[1], CultureInfo.InvariantCulture, out float x) || !float.TryParse(words[2], CultureInfo.InvariantCulture, out float y))
+                            goto default;
+                        Engine.Pointer = new Vector3(x, y);
+                    }
                     Engine.Click = true;
                     break;
                 case "key":
-                    Engine.Key = Enum.Parse<KeyCode>(words[1]);
+                    if (words.Length < 2 || !Enum.TryParse(words[1], out KeyCode key))
+                        goto default;
+                    Engine.Key = key;
                     break;
                 case "press":
                     act = () => Press(Find(name, n));
