@@ -9,7 +9,7 @@ using Xunit;
 
 namespace LapersAdventure.Tests
 {
-    // One test for each job of JOBS.md, through the start's scenes and typed commands.
+    // One test for each thing a player does, through the start's scenes and typed commands.
     public class JobTests
     {
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace LapersAdventure.Tests
 {
-    // The rules that the jobs rest on, through the scripts themselves.
+    // The rules that play rests on, through the scripts themselves.
     public class RuleTests
     {
         [Fact]
