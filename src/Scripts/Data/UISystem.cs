@@ -46,7 +46,7 @@ namespace PELTAVAN
 
         public void OpenEndMenu()
         {
-            var endMenu = Instantiate(Resources.Load<EndMenu>("Menu/End Menu"), transform);
+            Instantiate(Resources.Load<EndMenu>("Menu/End Menu"), transform);
         }
 
         public void OpenPauseMenu()
